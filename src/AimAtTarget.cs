@@ -1,0 +1,15 @@
+using UnityEngine;
+
+public class AimAtTarget : MonoBehaviour {
+
+	public Transform target;
+
+	//Turn the turret to face its target
+	private void Update()
+	{
+		if (target != null)
+		{
+			transform.LookAt(target);
+		}
+	}
+}
