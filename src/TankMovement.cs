@@ -214,11 +214,11 @@ public class TankMovement : MonoBehaviour {
 		RaycastHit hit;
 		if (Physics.Raycast(launcher.transform.position, launcher.transform.forward, out hit, 50))
 		{
-			Vector3 halfScreenPos = Camera.main.WorldToScreenPoint(hit.point);
+			Vector3 screenPos = Camera.main.WorldToScreenPoint(hit.point);
 
 			// GUITexture positions are 0..1 of the screen. With no hit within 50 units the
 			// crosshair keeps its last position.
-			crossHair.transform.position = new Vector3(halfScreenPos.x / Screen.width,halfScreenPos.y / Screen.height, 0);
+			crossHair.transform.position = new Vector3(screenPos.x / Screen.width,screenPos.y / Screen.height, 0);
 		}
 	}
 
